@@ -299,13 +299,11 @@ namespace WELVOLIA.ReportUtils
         {
             if (!isClient)
             {
-                // The fixed layout is returned and not kept, so the search below reads the
-                // original bytes.
-                ReportUtils.FixRepxForXPO(reportBlob);
+                reportBlob = ReportUtils.FixRepxForXPO(reportBlob);
             }
             else
             {
-                ReportUtils.FixRepxForClient(reportBlob);
+                reportBlob = ReportUtils.FixRepxForClient(reportBlob);
             }
             // Only public, writable instance properties count as columns; their order decides
             // which one is treated as the key.

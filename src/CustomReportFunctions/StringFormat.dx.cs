@@ -47,7 +47,7 @@ namespace WELVOLIA.ReportUtils.CustomReportFunctions{
         }
         public override int MinOperandCount
         {
-            get { return 2; }
+            get { return 1; }
         }
 
         /// <summary>
@@ -61,9 +61,8 @@ namespace WELVOLIA.ReportUtils.CustomReportFunctions{
             {
                 return "";
             }
-            // The first operand is the format string; a null here throws because it is not
-            // checked.
-            string format = operands[0].ToString();
+            // The first operand is the format string; a null one gives an empty format.
+            string format = Convert.ToString(operands[0]);
             // With only a format string it is returned as is, so braces in it are not processed.
             if(operands.Length == 1)
             {

@@ -216,6 +216,7 @@ namespace WELVOLIA.ReportUtils.Tests
             Assert.Equal("The quick brown fox", function.Evaluate("The {0} brown {1}", "quick", "fox"));
             Assert.Equal("{0}", function.Evaluate("{0}"));
             Assert.Equal("", function.Evaluate());
+            Assert.Equal("", function.Evaluate(null, "quick"));
             Assert.Throws<FormatException>(() => function.Evaluate("{1}", "a"));
         }
 
