@@ -94,7 +94,7 @@ namespace WELVOLIA.ReportUtils.CustomReportFunctions{
 
             try
             {
-                int cc = Convert.ToInt32(operands[0]);
+                int fyId = Convert.ToInt32(operands[0]);
                 // Convert.ToByte throws for values below 0 or above 255; the catch below turns
                 // that into a null result.
                 byte glPeriod = Convert.ToByte(operands[1]);
@@ -120,7 +120,7 @@ namespace WELVOLIA.ReportUtils.CustomReportFunctions{
                 }
                 // The period arithmetic and lookup live in ReportFuncUtils; any exception it
                 // throws also gives null.
-                return ReportFuncUtils.CalcGLPeriodStartDate(cc, glPeriod, entId, diffGLPeriod);
+                return ReportFuncUtils.CalcGLPeriodStartDate(fyId, glPeriod, entId, diffGLPeriod);
             }
             catch (Exception) { }
             return null;

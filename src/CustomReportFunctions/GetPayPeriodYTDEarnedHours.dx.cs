@@ -80,9 +80,9 @@ namespace WELVOLIA.ReportUtils.CustomReportFunctions{
 
             try
             {
-                int cc = Convert.ToInt32(operands[0]);
+                int fyId = Convert.ToInt32(operands[0]);
                 // Pay periods outside 0..255 make Convert.ToByte throw, which results in null.
-                byte glPeriod = Convert.ToByte(operands[1]);
+                byte payPeriod = Convert.ToByte(operands[1]);
                 int entId;
                 if (operands.Length == 3 && operands[2] != null)
                 {
@@ -95,12 +95,11 @@ namespace WELVOLIA.ReportUtils.CustomReportFunctions{
                 }
                 // The key must match the cache key exactly, including the byte period, for the
                 // lookup to hit.
-                var ck = new Tuple<int,byte,int>(cc, glPeriod, entId);
+                var cacheKey = new Tuple<int,byte,int>(fyId, payPeriod, entId);
                 decimal value;
-                value = 0M;
                 // A missing key returns null, not 0, so reports can tell "no data" from zero
                 // hours.
-                if (AllValuesDict.TryGetValue(ck, out value))
+                if (AllValuesDict.TryGetValue(cacheKey, out value))
                 {
                     return value;
                 }

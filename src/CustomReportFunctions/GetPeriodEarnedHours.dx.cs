@@ -67,7 +67,7 @@ namespace WELVOLIA.ReportUtils.CustomReportFunctions{
 
             try
             {
-                int cc = Convert.ToInt32(operands[0]);
+                int fyId = Convert.ToInt32(operands[0]);
                 byte glPeriod = Convert.ToByte(operands[1]);
                 int entId;
                 if (operands.Length == 3 && operands[2] != null)
@@ -78,10 +78,9 @@ namespace WELVOLIA.ReportUtils.CustomReportFunctions{
                 {
                     entId = 1;
                 }
-                var ck = new Tuple<int,byte,int>(cc, glPeriod, entId);
+                var cacheKey = new Tuple<int,byte,int>(fyId, glPeriod, entId);
                 decimal value;
-                value = 0M;
-                if (AllValuesDict.TryGetValue(ck, out value))
+                if (AllValuesDict.TryGetValue(cacheKey, out value))
                 {
                     return value;
                 }
