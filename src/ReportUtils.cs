@@ -104,7 +104,6 @@ namespace WELVOLIA.ReportUtils
             var regEx = new Regex("<AssemblyFullName>[^<]+</AssemblyFullName>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             repxText = regEx.Replace(repxText, assemblyFullName);
 
-            var assemblyLocation = string.Format("<AssemblyLocation>{0}</AssemblyLocation>", typeof(XtraReport).Assembly.Location);
             regEx = new Regex("(?<=///   <AssemblyLocation>)[^<]+", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             // Clears only the first AssemblyLocation value inside the /// comment header.
             repxText = regEx.Replace(repxText, "", 1);

@@ -41,10 +41,8 @@ namespace WELVOLIA.ReportUtils.DataStructures
 		public XmlPCLProperties(CompositeLink cl) {
 			CustomPaperSize = cl.CustomPaperSize;
 			Landscape = cl.Landscape;
-			// The cast keeps the stored type as System.Drawing.Printing.Margins, the type the
-			// serializer handles for this property.
-			Margins = (System.Drawing.Printing.Margins)cl.Margins;
-			MinMargins = (System.Drawing.Printing.Margins)cl.MinMargins;
+			Margins = cl.Margins;
+			MinMargins = cl.MinMargins;
 			PaperKind = cl.PaperKind;
 			// The scale factor is read from the generated document, not the link, so the link must
 			// already have a PrintingSystem with a document.
@@ -57,8 +55,8 @@ namespace WELVOLIA.ReportUtils.DataStructures
 		public XmlPCLProperties(PrintableComponentLink pcl) {
 			CustomPaperSize = pcl.CustomPaperSize;
 			Landscape = pcl.Landscape;
-			Margins = (System.Drawing.Printing.Margins)pcl.Margins;
-			MinMargins = (System.Drawing.Printing.Margins)pcl.MinMargins;
+			Margins = pcl.Margins;
+			MinMargins = pcl.MinMargins;
 			PaperKind = pcl.PaperKind;
 			ScaleFactor = pcl.PrintingSystem.Document.ScaleFactor;
 		}
