@@ -60,7 +60,7 @@ namespace WELVOLIA.ReportUtils.CustomReportFunctions{
             // Stays 0 when the first operand is missing, null or not an integer text.
             int glPeriod = 0;
             // Default label, so GLPeriodToQuarterText(9) gives "QTR 3".
-            string textTmp = "QTR";
+            string periodText = "QTR";
             if (operands.Length >= 1 && operands[0] != null)
             {
                 // Parses the text form, so 9 and "9" both work, while 9.5 leaves the period at 0.
@@ -70,11 +70,11 @@ namespace WELVOLIA.ReportUtils.CustomReportFunctions{
             {
                 // Any non null second operand replaces the label, for example 'Quarter' gives
                 // "Quarter 3".
-                textTmp = operands[1].ToString();
+                periodText = operands[1].ToString();
             }
             // The period to quarter mapping and the label format are done in
             // ReportFuncUtils.GLPeriodToQuarterText.
-            return ReportFuncUtils.GLPeriodToQuarterText(glPeriod, textTmp);
+            return ReportFuncUtils.GLPeriodToQuarterText(glPeriod, periodText);
         }
 
         public override string Name
